@@ -143,7 +143,7 @@ namespace NorriRo.ViewModels
                     var specialtyProvider = await Task.Run(() => Tools.consumeProxy<SpecialtyClass>("getProvJSON", ""));
                     if (!specialtyProvider.successful)
                     {
-                        await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error cargando la data", "Ok");
+                        await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error cargando la data", "Ok");
                     }
                     else
                     {
@@ -163,7 +163,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("InitializeDataDirectorio", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -177,7 +177,7 @@ namespace NorriRo.ViewModels
             // Signed-out members get an alert instead of navigation.
             if (!Globals.Current.IsUserLoggedIn || Globals.Current.UserID == 0)
             {
-                await _displayAlert.DisplayAlertFMHP("Error", "Favor acceder a su cuenta para poder ver sus proveedores favoritos.", "Ok");
+                await _displayAlert.DisplayAlertBRARENEX("Error", "Favor acceder a su cuenta para poder ver sus proveedores favoritos.", "Ok");
                 return;
             }
             await _navigationService.NavigateToProveedoresFavoritos();
@@ -198,7 +198,7 @@ namespace NorriRo.ViewModels
                 var result = await Task.Run(() => Tools.consumeProxy<FavoriteProvider>("FavProv", Globals.Current.UserID.ToString()));
                 if (!result.successful)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error cargando la data de los proveedores favoritos", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error cargando la data de los proveedores favoritos", "Ok");
                     return;
                 }
 
@@ -228,7 +228,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("LoadFavoriteProviders", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -248,17 +248,17 @@ namespace NorriRo.ViewModels
                 var result = await Task.Run(() => Tools.consumeProxy<FavoriteProvider>("InsProv", Newtonsoft.Json.JsonConvert.SerializeObject(favoriteProvider)));
                 if (!result.successful)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error guardando el proveedor como favorito.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error guardando el proveedor como favorito.", "Ok");
                     return;
                 }
 
-                await _displayAlert.DisplayAlertFMHP("", "El proveedor fue guardado como favorito!", "Ok");
+                await _displayAlert.DisplayAlertBRARENEX("", "El proveedor fue guardado como favorito!", "Ok");
                 FavoriteProviders.Add(favoriteProvider);
             }
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("InsertFavoriteProvider", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -278,17 +278,17 @@ namespace NorriRo.ViewModels
                 var result = await Task.Run(() => Tools.consumeProxy<FavoriteProvider>("DelProv", Newtonsoft.Json.JsonConvert.SerializeObject(favoriteProvider)));
                 if (!result.successful)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error eliminando el proveedor como favorito.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error eliminando el proveedor como favorito.", "Ok");
                     return;
                 }
 
-                await _displayAlert.DisplayAlertFMHP("", "El proveedor fue eliminado como favorito!", "Ok");
+                await _displayAlert.DisplayAlertBRARENEX("", "El proveedor fue eliminado como favorito!", "Ok");
                 FavoriteProviders.RemoveAt(FavoriteProviders.IndexOf(FavoriteProviders.Where(x => x.provRecNumber == favoriteProvider.provRecNumber).First()));
             }
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("DeleteFavoriteProvider", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -309,7 +309,7 @@ namespace NorriRo.ViewModels
                 AnalyticsHelper.GlobalTrackEvent("FavoriteProviderTapped");
                 if (!Globals.Current.IsUserLoggedIn || Globals.Current.UserID == 0)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Favor acceder a su cuenta para seleccionar proveedores como favoritos.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Favor acceder a su cuenta para seleccionar proveedores como favoritos.", "Ok");
                     return;
                 }
 
@@ -344,7 +344,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("FavoriteProviderTapped", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -363,7 +363,7 @@ namespace NorriRo.ViewModels
                 AnalyticsHelper.GlobalTrackEvent("SearchProviders");
                 if (SelectedSpecialty == null || SelectedCity == null)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Favor de llenar la especialidad y el pueblo/estado.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Favor de llenar la especialidad y el pueblo/estado.", "Ok");
                     return;
                 }
                 IsBusy = true;
@@ -378,7 +378,7 @@ namespace NorriRo.ViewModels
                 {
                     IsBusy = false;
                     // On failure the message from the response is shown as it arrived.
-                    await _displayAlert.DisplayAlertFMHP("Error", providersInfo.message, "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", providersInfo.message, "Ok");
                     return;
                 }
 
@@ -389,7 +389,7 @@ namespace NorriRo.ViewModels
                 if (ProvidersList.Count <= 0)
                 {
                     IsBusy = false;
-                    await _displayAlert.DisplayAlertFMHP("Mensaje del Sistema", "No se encontró data con los parámetros seleccionados.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Mensaje del Sistema", "No se encontró data con los parámetros seleccionados.", "Ok");
                     return;
                 }
 
@@ -416,7 +416,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("SearchProviders", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -436,7 +436,7 @@ namespace NorriRo.ViewModels
                 var provider = selectedProvider as Provider;
                 if (provider == null || !await Launcher.CanOpenAsync($"tel:{provider.office_phone1}"))
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error marcando el número de telefono.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error marcando el número de telefono.", "Ok");
                     return;
                 }
                 await Launcher.OpenAsync($"tel:{provider.office_phone1}");
@@ -444,7 +444,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("PhoneTappedDirectorio", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -467,7 +467,7 @@ namespace NorriRo.ViewModels
                 if (provider == null || locations == null || locations.Count() == 0)
                 {
                     IsBusy = false;
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error buscando la direccion.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error buscando la direccion.", "Ok");
                     return;
                 }
                 await Map.OpenAsync(locations.First());
@@ -475,7 +475,7 @@ namespace NorriRo.ViewModels
             catch (Exception)
             {
                 // Errors here are shown with a fixed message and are not sent to analytics.
-                await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error cargando la dirección.", "Ok");
+                await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error cargando la dirección.", "Ok");
             }
             finally
             {

@@ -79,7 +79,7 @@ namespace NorriRo.ViewModels
                 var result = await Task.Run(() => Tools.consumeProxy<FavoriteProvider>("FavProv", Globals.Current.UserID.ToString()));
                 if (!result.successful)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error cargando la data de los proveedores favoritos", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error cargando la data de los proveedores favoritos", "Ok");
                     return;
                 }
 
@@ -88,7 +88,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("LoadFavoriteProviders", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -108,17 +108,17 @@ namespace NorriRo.ViewModels
                 var result = await Task.Run(() => Tools.consumeProxy<FavoriteProvider>("DelProv", Newtonsoft.Json.JsonConvert.SerializeObject(favoriteProvider)));
                 if (!result.successful)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error eliminando el proveedor como favorito.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error eliminando el proveedor como favorito.", "Ok");
                     return;
                 }
 
-                await _displayAlert.DisplayAlertFMHP("", "El proveedor fue eliminado como favorito!", "Ok");
+                await _displayAlert.DisplayAlertBRARENEX("", "El proveedor fue eliminado como favorito!", "Ok");
                 FavoriteProviders.RemoveAt(FavoriteProviders.IndexOf(FavoriteProviders.Where(x => x.provRecNumber == favoriteProvider.provRecNumber).First()));
             }
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("DeleteFavoriteProvider", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -138,7 +138,7 @@ namespace NorriRo.ViewModels
                 AnalyticsHelper.GlobalTrackEvent("FavoriteProviderTapped");
                 if (!Globals.Current.IsUserLoggedIn || Globals.Current.UserID == 0)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Favor acceder a su cuenta para seleccionar proveedores como favoritos.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Favor acceder a su cuenta para seleccionar proveedores como favoritos.", "Ok");
                     return;
                 }
 
@@ -152,7 +152,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("FavoriteProviderTapped", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -172,7 +172,7 @@ namespace NorriRo.ViewModels
                 var provider = selectedProvider as FavoriteProvider;
                 if (provider == null || !await Launcher.CanOpenAsync($"tel:{provider.provPhone}"))
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error marcando el número de telefono.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error marcando el número de telefono.", "Ok");
                     return;
                 }
                 await Launcher.OpenAsync($"tel:{provider.provPhone}");
@@ -180,7 +180,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("PhoneTappedFavProviders", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {
@@ -201,7 +201,7 @@ namespace NorriRo.ViewModels
                 var locations = await Geocoding.GetLocationsAsync(provider.provAddress);
                 if (provider == null || locations == null || locations.Count() == 0)
                 {
-                    await _displayAlert.DisplayAlertFMHP("Error", "Ocurrio un error buscando la direccion.", "Ok");
+                    await _displayAlert.DisplayAlertBRARENEX("Error", "Ocurrio un error buscando la direccion.", "Ok");
                     return;
                 }
                 await Map.OpenAsync(locations.First());
@@ -209,7 +209,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("LocationTappedFavProviders", ex);
-                await _displayAlert.DisplayErrorAlertFMHP();
+                await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally
             {

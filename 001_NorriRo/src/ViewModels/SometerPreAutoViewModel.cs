@@ -31,7 +31,7 @@ using Telerik.Documents.Primitives;
 using Telerik.Windows.Documents.Fixed.FormatProviders.Pdf;
 using System.Runtime.InteropServices;
 using Telerik.Windows.Documents.Fixed.Model.Editing;
-using static NorriRo.Models.Helpers.MediaPicker;
+using MediaPicker = NorriRo.Models.Helpers.MediaPicker;
 using System.Globalization;
 using System.Text.RegularExpressions;
 

@@ -22,7 +22,7 @@ namespace NorriRo.Views
         /// Defaults to OFIC, so a tap still passes a type when the host never sets it.
         /// </summary>
         public static readonly BindableProperty FacilidadesTypeProperty =
-            BindableProperty.Create("FacilidadesType", typeof(FacilidadesTypeEnum), typeof(FacilidadesTypeEnum), FacilidadesTypeEnum.OFIC);
+            BindableProperty.Create("FacilidadesType", typeof(FacilidadesTypeEnum), typeof(MapPage), FacilidadesTypeEnum.OFIC);
 
         public FacilidadesTypeEnum FacilidadesType
         {

@@ -1,0 +1,24 @@
+/*
+ * List helpers the view models use on observable collections and queries.
+ */
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace NorriRo.Extensions
+{
+    public static class CollectionExtensions
+    {
+        public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+                collection.Add(item);
+        }
+
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+                action(item);
+        }
+    }
+}
