@@ -4,6 +4,8 @@
  */
 using System;
 using System.Globalization;
+using Telerik.XamarinForms.DataControls.ListView;
+using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;
 
 namespace NorriRo.Pages
@@ -33,6 +35,20 @@ namespace NorriRo.Pages
     public class SwitchToggleArgsConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => (value as ToggledEventArgs)?.Value;
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    /// <summary>The tapped item of a Telerik list view.</summary>
+    public class RadListViewItemTapEventArgsConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => (value as ItemTapEventArgs)?.Item;
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    /// <summary>The index of the slide a slide view has moved to.</summary>
+    public class RadSlideViewSlidedToIndexConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => (value as SlideViewSlidedToIndexEventArgs)?.Index;
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
 }

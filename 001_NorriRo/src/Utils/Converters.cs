@@ -57,4 +57,53 @@ namespace NorriRo.Utils
             !string.IsNullOrWhiteSpace(value as string);
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
     }
+
+    /// <summary>Names a claim's type in words, as the utilization list shows it.</summary>
+    public class ClaimTypeConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            switch ((value as string)?.Trim().ToUpperInvariant())
+            {
+                case "MED": return "Médico";
+                case "HOSP": return "Hospital";
+                case "RX": return "Farmacia";
+                case "DEN": return "Dental";
+                default: return value;
+            }
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    /// <summary>Shows a procedure's description, or a dash when the claim has none.</summary>
+    public class ProcedureDescriptionConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+            string.IsNullOrWhiteSpace(value as string) ? "-" : ((string)value).Trim();
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    /// <summary>Names a pre-authorization's status code in words.</summary>
+    public class PreAuthStatusConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            switch ((value as string)?.Trim().ToUpperInvariant())
+            {
+                case "A": return "Aprobada";
+                case "P": return "Pendiente";
+                case "D": return "Denegada";
+                default: return value;
+            }
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    /// <summary>The card's logo for the member's segment: the image file named after the segment.</summary>
+    public class SegmentoToImageSourceConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+            string.IsNullOrWhiteSpace(value as string) ? null : ImageSource.FromFile(((string)value).Trim().ToLowerInvariant() + ".png");
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
 }

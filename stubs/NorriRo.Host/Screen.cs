@@ -1,0 +1,183 @@
+// Stand-in host: reads the page on screen as text and acts on it as a user would. Each entry,
+// button, switch, picker, tappable view and list item gets a number that the commands use.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Windows.Input;
+using Telerik.XamarinForms.DataControls;
+using Telerik.XamarinForms.Primitives;
+using Xamarin.Forms;
+
+namespace NorriRo.Host
+{
+    public class Screen
+    {
+        readonly Application app;
+        public List<object> Targets { get; } = new List<object>();
+
+        public Screen(Application app) { this.app = app; }
+
+        /// <summary>Set by the menu command: the menu is shown until one of its items is tapped.</summary>
+        public bool MenuShown { get; set; }
+
+        /// <summary>The page on screen: the menu while it is open, else the current page of the detail.</summary>
+        public Page Current
+        {
+            get
+            {
+                var main = app.MainPage;
+                if (main.Navigation.ModalStack.Count > 0) return Top(main.Navigation.ModalStack.Last());
+                if (main is MasterDetailPage md) return MenuShown ? md.Master : Top(md.Detail);
+                return Top(main);
+            }
+        }
+
+        static Page Top(Page page) => page is NavigationPage nav ? Top(nav.CurrentPage) : page;
+
+        public string Show()
+        {
+            Targets.Clear();
+            var text = new StringBuilder();
+            var page = Current;
+            text.AppendLine($"== {page.Title ?? page.GetType().Name} ==");
+            if (page is ContentPage content) Walk(content.Content, text, 0);
+            Popups(page, text);
+            return text.ToString();
+        }
+
+        void Popups(Element element, StringBuilder text)
+        {
+            if (RadPopup.GetPopup(element) is RadPopup popup && popup.IsOpen)
+            {
+                text.AppendLine("-- popup --");
+                Walk(popup.Content, text, 1);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren) Popups(child, text);
+        }
+
+        int Add(object target) { Targets.Add(target); return Targets.Count; }
+
+        void Walk(Element element, StringBuilder text, int depth)
+        {
+            if (element == null || element is VisualElement v && !v.IsVisible) return;
+            var pad = new string(' ', depth * 2);
+            switch (element)
+            {
+                case Label label when !string.IsNullOrWhiteSpace(label.Text) || label.FormattedText != null:
+                    var tap = TapOf(label);
+                    text.AppendLine(pad + (tap != null ? $"[{Add(label)}] " : "") + (label.Text ?? label.FormattedText.ToString()).Replace("\n", " "));
+                    return;
+                case Entry entry:
+                    text.AppendLine($"{pad}[{Add(entry)}] entry '{entry.Placeholder}': {(entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? "****" : entry.Text)}");
+                    return;
+                case Editor editor:
+                    text.AppendLine($"{pad}[{Add(editor)}] editor '{editor.Placeholder}': {editor.Text}");
+                    return;
+                case Button button:
+                    text.AppendLine($"{pad}[{Add(button)}] button '{button.Text}'");
+                    return;
+                case Switch sw:
+                    text.AppendLine($"{pad}[{Add(sw)}] switch: {(sw.IsToggled ? "on" : "off")}");
+                    return;
+                case CheckBox box:
+                    text.AppendLine($"{pad}[{Add(box)}] checkbox: {(box.IsChecked ? "on" : "off")}");
+                    return;
+                case Picker picker:
+                    var options = picker.ItemsSource?.Cast<object>().Select(o => picker.ItemDisplayBinding == null ? o?.ToString() : Display(picker, o)).ToList() ?? picker.Items.ToList();
+                    text.AppendLine($"{pad}[{Add(picker)}] picker '{picker.Title}': {(picker.SelectedIndex >= 0 && picker.SelectedIndex < options.Count ? options[picker.SelectedIndex] : "-")} (options: {string.Join(" | ", options)})");
+                    return;
+                case DatePicker date:
+                    text.AppendLine($"{pad}[{Add(date)}] date: {date.Date:MM/dd/yyyy}");
+                    return;
+                case WebView web:
+                    text.AppendLine($"{pad}web: {(web.Source as UrlWebViewSource)?.Url}");
+                    return;
+                case ListView list:
+                    foreach (var item in list.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+                        text.AppendLine($"{pad}[{Add((list, item))}] {Row(list.ItemTemplate, item)}");
+                    return;
+                case CollectionView collection:
+                    foreach (var item in collection.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+                        text.AppendLine($"{pad}[{Add((collection, item))}] {Row(collection.ItemTemplate, item)}");
+                    return;
+                case RadListView rad:
+                    foreach (var item in rad.Rows)
+                        text.AppendLine($"{pad}[{Add((rad, item))}] {Row(null, item, rad)}");
+                    return;
+            }
+            if (element is View view && TapOf(view) != null)
+            {
+                text.AppendLine($"{pad}[{Add(view)}] ({string.Join(" ", Labels(view))})");
+                return;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren) Walk(child, text, element is Layout ? depth : depth + 1);
+        }
+
+        static string Display(Picker picker, object item)
+        {
+            var probe = new Label { BindingContext = item };
+            probe.SetBinding(Label.TextProperty, picker.ItemDisplayBinding);
+            return probe.Text;
+        }
+
+        static IEnumerable<string> Labels(Element element) => element is Label l ? new[] { l.Text }
+            : ((IElementController)element).LogicalChildren.SelectMany(Labels).Where(t => !string.IsNullOrWhiteSpace(t));
+
+        static string Row(DataTemplate template, object item, RadListView rad = null)
+        {
+            if (rad != null)
+            {
+                var index = rad.Rows.IndexOf(item);
+                var layout = rad.Content as Layout<View>;
+                if (layout != null && index >= 0 && index < layout.Children.Count) return string.Join(" | ", Labels(layout.Children[index]));
+            }
+            if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, null);
+            var content = template?.CreateContent();
+            var view = content is ViewCell cell ? cell.View : content as View;
+            if (content is TextCell textCell) { textCell.BindingContext = item; return textCell.Text + " " + textCell.Detail; }
+            if (view == null) return item?.ToString();
+            view.BindingContext = item;
+            return string.Join(" | ", Labels(view));
+        }
+
+        static TapGestureRecognizer TapOf(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+
+        /// <summary>Types text into an entry or editor, or picks the option of that text in a picker.</summary>
+        public void Fill(int number, string value)
+        {
+            switch (Targets[number - 1])
+            {
+                case Entry entry: entry.Text = value; entry.SendCompleted(); break;
+                case Editor editor: editor.Text = value; break;
+                case DatePicker date: date.Date = DateTime.ParseExact(value, "MM/dd/yyyy", null); break;
+                case Picker picker:
+                    var options = picker.ItemsSource?.Cast<object>().Select(o => picker.ItemDisplayBinding == null ? o?.ToString() : Display(picker, o)).ToList() ?? picker.Items.ToList();
+                    picker.SelectedIndex = int.TryParse(value, out var i) ? i : options.FindIndex(o => string.Equals(o, value, StringComparison.OrdinalIgnoreCase));
+                    break;
+                default: throw new InvalidOperationException($"[{number}] takes no text");
+            }
+        }
+
+        /// <summary>Taps a button, switch, checkbox, tappable view or list item.</summary>
+        public void Tap(int number)
+        {
+            MenuShown = false;
+            switch (Targets[number - 1])
+            {
+                case Button button: ((IButtonController)button).SendClicked(); break;
+                case Switch sw: sw.IsToggled = !sw.IsToggled; break;
+                case CheckBox box: box.IsChecked = !box.IsChecked; break;
+                case View view:
+                    TapOf(view).SendTapped(view);
+                    break;
+                case ValueTuple<ListView, object> row:
+                    row.Item1.NotifyRowTapped(row.Item1.ItemsSource.Cast<object>().ToList().IndexOf(row.Item2), null);
+                    break;
+                case ValueTuple<CollectionView, object> row: row.Item1.SelectedItem = row.Item2; break;
+                case ValueTuple<RadListView, object> row: row.Item1.TapItem(row.Item2); break;
+            }
+        }
+    }
+}
