@@ -47,8 +47,14 @@ namespace NorriRo.Host
                     sheet.SetResult(ActionSheetAnswers.TryDequeue(out var button) ? button : sheet.Cancel);
                 });
             }
-            return new App();
+            var app = new App();
+            Enable(app.MainPage);
+            return app;
         }
+
+        /// <summary>Marks a page as drawn by a platform, as a renderer does, so its alerts are sent.</summary>
+        public static void Enable(Page page) =>
+            typeof(VisualElement).GetProperty(nameof(VisualElement.IsPlatformEnabled)).SetValue(page, true);
 
         static void Record(string text)
         {

@@ -36,11 +36,24 @@ namespace NorriRo.Host
 
         static Page Top(Page page) => page is NavigationPage nav ? Top(nav.CurrentPage) : page;
 
+        Page shown;
+
+        /// <summary>Tells the page that leaves the screen and the one that comes on it, as a platform does.</summary>
+        void Appear(Page page)
+        {
+            if (page == shown) return;
+            if (shown != null) ((IPageController)shown).SendDisappearing();
+            shown = page;
+            AppHost.Enable(page);
+            ((IPageController)page).SendAppearing();
+        }
+
         public string Show()
         {
             Targets.Clear();
             var text = new StringBuilder();
             var page = Current;
+            Appear(page);
             text.AppendLine($"== {page.Title ?? page.GetType().Name} ==");
             if (page is ContentPage content) Walk(content.Content, text, 0);
             Popups(page, text);
@@ -98,9 +111,9 @@ namespace NorriRo.Host
                     foreach (var item in list.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
                         text.AppendLine($"{pad}[{Add((list, item))}] {Row(list.ItemTemplate, item)}");
                     return;
-                case CollectionView collection:
-                    foreach (var item in collection.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
-                        text.AppendLine($"{pad}[{Add((collection, item))}] {Row(collection.ItemTemplate, item)}");
+                case ItemsView items:
+                    foreach (var item in items.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+                        text.AppendLine($"{pad}[{Add((items, item))}] {Row(items.ItemTemplate, item, parent: items)}");
                     return;
                 case RadListView rad:
                     foreach (var item in rad.Rows)
@@ -118,14 +131,14 @@ namespace NorriRo.Host
         static string Display(Picker picker, object item)
         {
             var probe = new Label { BindingContext = item };
-            probe.SetBinding(Label.TextProperty, picker.ItemDisplayBinding);
+            probe.SetBinding(Label.TextProperty, ((Binding)picker.ItemDisplayBinding).Path);
             return probe.Text;
         }
 
         static IEnumerable<string> Labels(Element element) => element is Label l ? new[] { l.Text }
             : ((IElementController)element).LogicalChildren.SelectMany(Labels).Where(t => !string.IsNullOrWhiteSpace(t));
 
-        static string Row(DataTemplate template, object item, RadListView rad = null)
+        static string Row(DataTemplate template, object item, RadListView rad = null, Element parent = null)
         {
             if (rad != null)
             {
@@ -139,7 +152,9 @@ namespace NorriRo.Host
             if (content is TextCell textCell) { textCell.BindingContext = item; return textCell.Text + " " + textCell.Detail; }
             if (view == null) return item?.ToString();
             view.BindingContext = item;
-            return string.Join(" | ", Labels(view));
+            view.Parent = parent;
+            var labels = string.Join(" | ", Labels(view));
+            return labels.Length > 0 ? labels : item?.ToString();
         }
 
         static TapGestureRecognizer TapOf(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
@@ -149,7 +164,7 @@ namespace NorriRo.Host
         {
             switch (Targets[number - 1])
             {
-                case Entry entry: entry.Text = value; entry.SendCompleted(); break;
+                case Entry entry: entry.Text = value; break;
                 case Editor editor: editor.Text = value; break;
                 case DatePicker date: date.Date = DateTime.ParseExact(value, "MM/dd/yyyy", null); break;
                 case Picker picker:
@@ -175,7 +190,14 @@ namespace NorriRo.Host
                 case ValueTuple<ListView, object> row:
                     row.Item1.NotifyRowTapped(row.Item1.ItemsSource.Cast<object>().ToList().IndexOf(row.Item2), null);
                     break;
-                case ValueTuple<CollectionView, object> row: row.Item1.SelectedItem = row.Item2; break;
+                case ValueTuple<ItemsView, object> row when row.Item1 is SelectableItemsView selectable: selectable.SelectedItem = row.Item2; break;
+                case ValueTuple<ItemsView, object> row:
+                    var template = row.Item1.ItemTemplate is DataTemplateSelector choose ? choose.SelectTemplate(row.Item2, row.Item1) : row.Item1.ItemTemplate;
+                    var itemView = (View)template.CreateContent();
+                    itemView.BindingContext = row.Item2;
+                    itemView.Parent = row.Item1;
+                    TapOf(itemView).SendTapped(itemView);
+                    break;
                 case ValueTuple<RadListView, object> row: row.Item1.TapItem(row.Item2); break;
             }
         }

@@ -128,8 +128,8 @@ namespace NorriRo.ViewModels
 
         /// <summary>
         /// Removes a favourite after the same sign-in check the directory screen uses. showit is
-        /// cleared on the tapped object before it is serialised, then the delete runs and the
-        /// object is removed from the list.
+        /// cleared on the tapped object before it is serialised, then the delete runs, which takes
+        /// the entry out of the list once the server confirms it.
         /// </summary>
         public async void FavoriteProviderTapped(object selectedProvider)
         {
@@ -146,7 +146,6 @@ namespace NorriRo.ViewModels
                 var favoriteProvider = selectedProvider as FavoriteProvider;
                 favoriteProvider.showit = false;
                 await DeleteFavoriteProvider(favoriteProvider);
-                FavoriteProviders.Remove(favoriteProvider);
                 IsBusy = false;
             }
             catch (Exception ex)

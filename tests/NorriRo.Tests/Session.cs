@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using NorriRo.Host;
+using NorriRo.Models;
+using Xunit;
+
+namespace NorriRo.Tests
+{
+    // One run of the app as a user starts it: a stand-in server with its starting data on a free
+    // port of this machine, the app's settings pointed at it, no member signed in, and App on the
+    // stand-in host.
+    public sealed class Session : IDisposable
+    {
+        public const string Email = "maria.rivera@example.com", Password = "Prueba123";
+
+        readonly WebApplication server;
+        public Screen Screen { get; private set; }
+
+        public Session()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+            listener.Stop();
+            server = ProxyServer.Start(url, Path.Combine(AppContext.BaseDirectory, "data.json"));
+            Environment.SetEnvironmentVariable("NORRIRO_PROXY_URL", url);
+            Xamarin.Essentials.StandIn.DataDirectory = Directory.CreateTempSubdirectory("norriro").FullName;
+            Screen = Restart();
+        }
+
+        /// <summary>Starts the app again as a new process would: only the preferences stay.</summary>
+        public Screen Restart()
+        {
+            var globals = Globals.Current;
+            globals.UserID = 0;
+            globals.MemberID = null;
+            globals.FullName = null;
+            globals.IsUserLoggedIn = false;
+            lock (AppHost.Alerts) AppHost.Alerts.Clear();
+            AppHost.AlertAnswers.Clear();
+            return Screen = new Screen(AppHost.Start());
+        }
+
+        public string LastAlert { get { lock (AppHost.Alerts) return AppHost.Alerts.LastOrDefault(); } }
+
+        /// <summary>Shows the screen until it holds the text, as a user waits for it.</summary>
+        public async Task<string> See(string text)
+        {
+            var shown = "";
+            for (var i = 0; i < 100; i++)
+            {
+                shown = Screen.Show();
+                if (shown.Contains(text)) return shown;
+                await Task.Delay(50);
+            }
+            Assert.Fail($"'{text}' never showed; last alert: {LastAlert}\n{shown}");
+            return shown;
+        }
+
+        /// <summary>The number the screen gives the first target whose line holds the text.</summary>
+        public int Number(string text)
+        {
+            var line = Screen.Show().Split('\n').First(l => l.Contains(text) && l.TrimStart().StartsWith("["));
+            return int.Parse(line.TrimStart().Substring(1, line.TrimStart().IndexOf(']') - 1));
+        }
+
+        public void Fill(string text, string value) => Screen.Fill(Number(text), value);
+        public void Tap(string text) => Screen.Tap(Number(text));
+
+        public async Task SignIn(string email = Email, string password = Password)
+        {
+            await See("'Acceder'");
+            Fill("entry 'Usuario", email);
+            Fill("entry 'Contrase", password);
+            Tap("'Acceder'");
+            await See("Perfil");
+        }
+
+        public void Dispose()
+        {
+            server.StopAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("NORRIRO_PROXY_URL", null);
+        }
+    }
+}
