@@ -1,5 +1,6 @@
 // Stand-in host: reads the page on screen as text and acts on it as a user would. Each entry,
-// button, switch, picker, tappable view and list item gets a number that the commands use.
+// button, toolbar item, switch, picker, tappable view, list item and map pin gets a number that the
+// commands use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +56,7 @@ namespace NorriRo.Host
             var page = Current;
             Appear(page);
             text.AppendLine($"== {page.Title ?? page.GetType().Name} ==");
+            foreach (var item in page.ToolbarItems) text.AppendLine($"[{Add(item)}] toolbar '{item.Text}'");
             if (page is ContentPage content) Walk(content.Content, text, 0);
             Popups(page, text);
             return text.ToString();
@@ -115,9 +117,17 @@ namespace NorriRo.Host
                     foreach (var item in items.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
                         text.AppendLine($"{pad}[{Add((items, item))}] {Row(items.ItemTemplate, item, parent: items)}");
                     return;
+                case Xamarin.Forms.Maps.Map map:
+                    foreach (var pin in map.Pins) text.AppendLine($"{pad}[{Add(pin)}] pin '{pin.Label}' {pin.Address} at {pin.Position}");
+                    return;
                 case RadListView rad:
                     foreach (var item in rad.Rows)
+                    {
                         text.AppendLine($"{pad}[{Add((rad, item))}] {Row(null, item, rad)}");
+                        // the row's own tappable views (its icons, and those of its swipe content)
+                        foreach (var tappable in RowViews(rad, item).SelectMany(Tappables))
+                            text.AppendLine($"{pad}  [{Add(tappable)}] ({string.Join(" ", Labels(tappable))})");
+                    }
                     return;
             }
             if (element is View view && TapOf(view) != null)
@@ -140,12 +150,7 @@ namespace NorriRo.Host
 
         static string Row(DataTemplate template, object item, RadListView rad = null, Element parent = null)
         {
-            if (rad != null)
-            {
-                var index = rad.Rows.IndexOf(item);
-                var layout = rad.Content as Layout<View>;
-                if (layout != null && index >= 0 && index < layout.Children.Count) return string.Join(" | ", Labels(layout.Children[index]));
-            }
+            if (rad != null && RowViews(rad, item).FirstOrDefault() is View shown) return string.Join(" | ", Labels(shown));
             if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, null);
             var content = template?.CreateContent();
             var view = content is ViewCell cell ? cell.View : content as View;
@@ -156,6 +161,13 @@ namespace NorriRo.Host
             var labels = string.Join(" | ", Labels(view));
             return labels.Length > 0 ? labels : item?.ToString();
         }
+
+        static IEnumerable<View> RowViews(RadListView rad, object item) =>
+            (rad.Content as Layout<View>)?.Children.Where(c => c.BindingContext == item) ?? Enumerable.Empty<View>();
+
+        static IEnumerable<View> Tappables(Element element) =>
+            (element is View view && TapOf(view) != null ? new[] { view } : Enumerable.Empty<View>())
+                .Concat(((IElementController)element).LogicalChildren.SelectMany(Tappables));
 
         static TapGestureRecognizer TapOf(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
 
@@ -182,6 +194,8 @@ namespace NorriRo.Host
             switch (Targets[number - 1])
             {
                 case Button button: ((IButtonController)button).SendClicked(); break;
+                case ToolbarItem item: ((IMenuItemController)item).Activate(); break;
+                case Xamarin.Forms.Maps.Pin pin: pin.SendInfoWindowClick(); break;
                 case Switch sw: sw.IsToggled = !sw.IsToggled; break;
                 case CheckBox box: box.IsChecked = !box.IsChecked; break;
                 case View view:

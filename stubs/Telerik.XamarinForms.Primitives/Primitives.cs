@@ -168,7 +168,10 @@ namespace Telerik.XamarinForms.Primitives
 
         internal event EventHandler SelectionChanged;
 
-        internal string Title => HeaderText ?? Header?.Text;
+        internal string Title => HeaderText ?? Header?.Text ?? string.Join(" ", Texts(Header));
+
+        static IEnumerable<string> Texts(Element e) => e == null ? Enumerable.Empty<string>()
+            : (e is Label l ? new[] { l.Text } : new string[0]).Concat(((IElementController)e).LogicalChildren.SelectMany(Texts));
     }
 
     /// <summary>Shows a button for each item's header above the selected item's content.</summary>
