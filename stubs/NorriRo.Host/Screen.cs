@@ -55,6 +55,7 @@ namespace NorriRo.Host
             var page = Current;
             Appear(page);
             text.AppendLine($"== {page.Title ?? page.GetType().Name} ==");
+            foreach (var item in page.ToolbarItems) text.AppendLine($"[{Add(item)}] toolbar '{item.Text}'");
             if (page is ContentPage content) Walk(content.Content, text, 0);
             Popups(page, text);
             return text.ToString();
@@ -175,13 +176,14 @@ namespace NorriRo.Host
             }
         }
 
-        /// <summary>Taps a button, switch, checkbox, tappable view or list item.</summary>
+        /// <summary>Taps a button, toolbar item, switch, checkbox, tappable view or list item.</summary>
         public void Tap(int number)
         {
             MenuShown = false;
             switch (Targets[number - 1])
             {
                 case Button button: ((IButtonController)button).SendClicked(); break;
+                case ToolbarItem item: ((IMenuItemController)item).Activate(); break;
                 case Switch sw: sw.IsToggled = !sw.IsToggled; break;
                 case CheckBox box: box.IsChecked = !box.IsChecked; break;
                 case View view:
