@@ -187,7 +187,7 @@ namespace NorriRo.Host
             }
         }
 
-        /// <summary>Taps a button, switch, checkbox, tappable view or list item.</summary>
+        /// <summary>Taps a button, toolbar item, switch, checkbox, tappable view or list item.</summary>
         public void Tap(int number)
         {
             MenuShown = false;
