@@ -15,20 +15,10 @@ namespace NorriRo.Tests
     [Collection("app")]
     public class ProfileOptionsTests
     {
-        // Signs in and waits until the profile has loaded and built its card popup, so that no load
-        // of this app is left running when the next one starts.
-        static async Task SignIn(Session session, string email = Session.Email, string password = Session.Password)
-        {
-            await session.SignIn(email, password);
-            var page = session.Screen.Current;
-            var popup = (ContentView)typeof(Views.ProfilePage).GetProperty("cardPopUp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
-            await Until(() => popup.Content != null && !((ProfileViewModel)page.BindingContext).IsBusy);
-        }
-
         static async Task<Session> Options(string tab, Session session = null)
         {
             session ??= new Session();
-            await SignIn(session);
+            await session.SignIn();
             // Options waits while a profile load runs, so a user taps again until it opens.
             await Until(() =>
             {
@@ -58,7 +48,7 @@ namespace NorriRo.Tests
         public async Task A_profile_tab_shows_its_portal(string tab)
         {
             using var session = new Session();
-            await SignIn(session);
+            await session.SignIn();
             session.Tap($"'{tab}'");
             var shown = await session.See("web: http");
             var profile = (ProfileViewModel)session.Screen.Current.BindingContext;
@@ -70,7 +60,7 @@ namespace NorriRo.Tests
         public async Task A_pdf_link_in_the_benefits_portal_opens_on_the_device()
         {
             using var session = new Session();
-            await SignIn(session);
+            await session.SignIn();
             session.Tap("'Farmacia - My Benefits'");
             await session.See("web: http");
             var url = "https://example.com/formulario.pdf";
@@ -87,7 +77,7 @@ namespace NorriRo.Tests
             session.Fill("entry ''", "maria.nueva@example.com");
             await Saved(session, "'Cambiar Correo", "Correo Electrónico: El correo electrónico fue cambiado exitosamente.");
             session.Restart();
-            await SignIn(session, "maria.nueva@example.com");
+            await session.SignIn("maria.nueva@example.com");
         }
 
         [Theory]
@@ -111,7 +101,7 @@ namespace NorriRo.Tests
             session.Fill("entry 'Confirmar", "Cambio2026");
             await Saved(session, "'Cambiar Contraseña'", "Contraseña: La contraseña ha sido cambiada exitosamente!");
             session.Restart();
-            await SignIn(session, password: "Cambio2026");
+            await session.SignIn(password: "Cambio2026");
         }
 
         [Theory]

@@ -3,10 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using NorriRo.Host;
 using NorriRo.Models;
+using Xamarin.Forms;
 using Xunit;
 
 namespace NorriRo.Tests
@@ -79,6 +81,11 @@ namespace NorriRo.Tests
             Fill("entry 'Contrase", password);
             Tap("'Acceder'");
             await See("Perfil");
+            // Waits until the profile has loaded and built its card popup, so that no load of this
+            // app is left running when the next one starts.
+            var page = Screen.Current;
+            var popup = (ContentView)typeof(Views.ProfilePage).GetProperty("cardPopUp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+            await AccountTests.Until(() => popup.Content != null && !((ViewModels.ProfileViewModel)page.BindingContext).IsBusy);
         }
 
         public void Dispose()
