@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Input;
 using Telerik.XamarinForms.DataControls;
@@ -54,9 +55,11 @@ namespace NorriRo.Host
             var text = new StringBuilder();
             var page = Current;
             Appear(page);
+            Draw(page);
             text.AppendLine($"== {page.Title ?? page.GetType().Name} ==");
             if (page is ContentPage content) Walk(content.Content, text, 0);
             Popups(page, text);
+            lock (RadPopup.Open) foreach (var popup in RadPopup.Open.Where(p => p.Parent == null)) Walk(popup.Content, text.AppendLine("-- popup --"), 1);
             return text.ToString();
         }
 
@@ -68,6 +71,30 @@ namespace NorriRo.Host
                 Walk(popup.Content, text, 1);
             }
             foreach (var child in ((IElementController)element).LogicalChildren) Popups(child, text);
+        }
+
+        static readonly FieldInfo Drawn = typeof(VisualElement).GetField("_isPlatformEnabled", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>Lays the page out as a platform draws it: its views count as drawn while each layout places
+        /// its children, from the top down, and then no longer, so that views the app changes later from other
+        /// threads start no layout of their own. What another thread changes meanwhile waits for the next show.</summary>
+        static void Draw(Page page)
+        {
+            var views = new List<VisualElement>();
+            void Collect(Element element)
+            {
+                if (element is VisualElement view && view != page) views.Add(view);
+                foreach (var child in ((IElementController)element).LogicalChildren.ToList()) Collect(child);
+            }
+            try
+            {
+                Collect(page);
+                foreach (var view in views) Drawn.SetValue(view, true);
+                if (page.Bounds.Width < 0) page.Layout(new Rectangle(0, 0, 360, 640)); else page.ForceLayout();
+                foreach (var layout in views.OfType<Layout>()) layout.ForceLayout();
+            }
+            catch (Exception e) when (e is ArgumentException || e is InvalidOperationException) { }
+            finally { foreach (var view in views) Drawn.SetValue(view, false); }
         }
 
         int Add(object target) { Targets.Add(target); return Targets.Count; }

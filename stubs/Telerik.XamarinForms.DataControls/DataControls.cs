@@ -89,7 +89,7 @@ namespace Telerik.XamarinForms.DataControls
         protected override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);
-            if (loaded) return;
+            if (loaded || width <= 0) return;
             loaded = true;
             NativeControlLoaded?.Invoke(this, EventArgs.Empty);
         }

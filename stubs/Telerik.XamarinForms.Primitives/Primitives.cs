@@ -21,7 +21,8 @@ namespace Telerik.XamarinForms.Primitives
     {
         public static readonly BindableProperty PopupProperty = BindableProperty.CreateAttached("Popup", typeof(RadPopup), typeof(RadPopup), null,
             propertyChanged: OnPopupChanged);
-        public static readonly BindableProperty IsOpenProperty = BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(RadPopup), false, BindingMode.TwoWay);
+        public static readonly BindableProperty IsOpenProperty = BindableProperty.Create(nameof(IsOpen), typeof(bool), typeof(RadPopup), false, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => { lock (Open) if ((bool)n) Open.Add((RadPopup)b); else Open.Remove((RadPopup)b); });
         public static readonly BindableProperty IsModalProperty = BindableProperty.Create(nameof(IsModal), typeof(bool), typeof(RadPopup), false);
         public static readonly BindableProperty PlacementProperty = BindableProperty.Create(nameof(Placement), typeof(PlacementMode), typeof(RadPopup), PlacementMode.Center);
         public static readonly BindableProperty OutsideBackgroundColorProperty = BindableProperty.Create(nameof(OutsideBackgroundColor), typeof(Color), typeof(RadPopup), Color.Default);
@@ -30,6 +31,9 @@ namespace Telerik.XamarinForms.Primitives
         public bool IsModal { get => (bool)GetValue(IsModalProperty); set => SetValue(IsModalProperty, value); }
         public PlacementMode Placement { get => (PlacementMode)GetValue(PlacementProperty); set => SetValue(PlacementProperty, value); }
         public Color OutsideBackgroundColor { get => (Color)GetValue(OutsideBackgroundColorProperty); set => SetValue(OutsideBackgroundColorProperty, value); }
+
+        /// <summary>The open popups; one that no view hosts shows over the whole screen.</summary>
+        public static List<RadPopup> Open { get; } = new List<RadPopup>();
 
         public static RadPopup GetPopup(BindableObject view) => (RadPopup)view.GetValue(PopupProperty);
 

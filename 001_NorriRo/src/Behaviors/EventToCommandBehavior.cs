@@ -1,6 +1,7 @@
 /*
  * Runs a command when the named event of the view it is attached to is raised. The command gets
- * CommandParameter when it is set, else the event's arguments passed through EventArgsConverter.
+ * the event's arguments passed through EventArgsConverter when it is set, else CommandParameter,
+ * else the arguments.
  */
 using System;
 using System.Reflection;
@@ -54,8 +55,8 @@ namespace NorriRo.Behaviors
 
         void OnEvent(object sender, object eventArgs)
         {
-            var parameter = CommandParameter
-                ?? (EventArgsConverter != null ? EventArgsConverter.Convert(eventArgs, typeof(object), null, null) : eventArgs);
+            var parameter = EventArgsConverter != null ? EventArgsConverter.Convert(eventArgs, typeof(object), null, null)
+                : CommandParameter ?? eventArgs;
             if (Command != null && Command.CanExecute(parameter))
                 Command.Execute(parameter);
         }
