@@ -28,6 +28,8 @@ namespace NorriRo.Host
             if (!initialized)
             {
                 initialized = true;
+                // A device always has the app's documents folder, where the app saves its PDFs.
+                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
                 Device.PlatformServices = new ConsolePlatformServices();
                 Device.Info = new ConsoleDeviceInfo();
                 Device.SetIdiom(TargetIdiom.Phone);
