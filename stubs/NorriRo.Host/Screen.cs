@@ -226,7 +226,7 @@ namespace NorriRo.Host
                 case Switch sw: sw.IsToggled = !sw.IsToggled; break;
                 case CheckBox box: box.IsChecked = !box.IsChecked; break;
                 case View view:
-                    TapOf(view).SendTapped(view);
+                    (TapOf(view) ?? throw new InvalidOperationException($"[{number}] takes no tap")).SendTapped(view);
                     break;
                 case ValueTuple<ListView, object> row:
                     row.Item1.NotifyRowTapped(row.Item1.ItemsSource.Cast<object>().ToList().IndexOf(row.Item2), null);

@@ -143,13 +143,15 @@ namespace Xamarin.Essentials
         public double Longitude { get; set; }
     }
 
-    /// <summary>Looks addresses up in geocode.tsv of the data folder ("address TAB lat,lon" a line).</summary>
+    /// <summary>Looks addresses up in geocode.tsv of the data folder ("address TAB lat,lon" a line), else in the
+    /// one shipped beside this stand-in.</summary>
     public static class Geocoding
     {
         public static Task<IEnumerable<Location>> GetLocationsAsync(string address)
         {
             var found = new List<Location>();
             var file = Path.Combine(StandIn.DataDirectory, "geocode.tsv");
+            if (!File.Exists(file)) file = Path.Combine(Path.GetDirectoryName(typeof(Geocoding).Assembly.Location), "geocode.tsv");
             if (File.Exists(file))
                 foreach (var line in File.ReadAllLines(file))
                 {

@@ -56,12 +56,14 @@ namespace NorriRo.Tests
             Assert.Contains("web: " + link, shown);
         }
 
-        [Fact]
-        public async Task A_pdf_link_in_the_benefits_portal_opens_on_the_device()
+        [Theory]
+        [InlineData("Entrega de Medicamentos")]
+        [InlineData("Farmacia - My Benefits")]
+        public async Task A_pdf_link_in_a_portal_opens_on_the_device(string tab)
         {
             using var session = new Session();
             await session.SignIn();
-            session.Tap("'Farmacia - My Benefits'");
+            session.Tap($"'{tab}'");
             await session.See("web: http");
             var url = "https://example.com/formulario.pdf";
             var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
@@ -158,6 +160,18 @@ namespace NorriRo.Tests
             await Options("Información Demográfica", session);
             var shown = await session.See("CALLE LUNA 45");
             Assert.Contains("787-555-0199", shown);
+        }
+
+        [Fact]
+        public async Task Signing_in_after_another_member_left_from_the_options_page_shows_the_new_profile()
+        {
+            using var session = await Options("Información Demográfica");
+            AppHost.AlertAnswers.Enqueue(true);
+            session.Screen.MenuShown = true;
+            await session.See("Cerrar Sesión");
+            session.Tap("Cerrar Sesión");
+            await session.SignIn("jose.torres@example.com", "Secreto456A");
+            await session.See("JOSE");
         }
 
         [Theory]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using NorriRo.Host;
@@ -31,7 +30,6 @@ namespace NorriRo.Tests
         public async Task The_directory_finds_providers_by_specialty_and_town_and_opens_their_phone_and_address()
         {
             using var session = new Session();
-            File.WriteAllText(Path.Combine(StandIn.DataDirectory, "geocode.tsv"), "AVE. MAIN 45  BAYAMON PR\t18.399,-66.156\n");
             await Open(session, "Directorio");
             await Search(session, "PEDIATRIA", "BAYAMON");
             var found = await session.See("MARTINEZ SOTO, PEDRO | AVE. MAIN 45  BAYAMON PR | (787) 555-0202");
@@ -66,6 +64,25 @@ namespace NorriRo.Tests
             await Until(() => session.LastAlert == ": El proveedor fue eliminado como favorito!");
             session.Tap("toolbar 'Favoritos'");
             Assert.DoesNotContain("LOPEZ", await session.See("MARTINEZ SOTO, PEDRO | AVE. MAIN 45  BAYAMON PR | 7875550202"));
+        }
+
+        [Fact]
+        public async Task A_star_adds_again_the_last_favourite_removed_on_the_favourites_page()
+        {
+            using var session = new Session();
+            await Open(session, "Directorio");
+            await Search(session, "TODOS", "SAN JUAN");
+            await session.See("LOPEZ");
+            session.Tap("toolbar 'Favoritos'");
+            await session.See("LOPEZ RAMOS, CARMEN | CALLE DEL PARQUE");
+            session.Screen.Tap(session.Number("LOPEZ") + 3);
+            await Until(() => session.LastAlert == ": El proveedor fue eliminado como favorito!");
+            await session.Screen.Current.Navigation.PopAsync();
+            await session.See("== Directorio");
+            var directory = (ViewModels.DirectorioViewModel)session.Screen.Current.BindingContext;
+            await Until(() => !directory.ProvidersList.First(p => p.npi == "1234567890").isfavorite);
+            session.Screen.Tap(session.Number("LOPEZ") + 3);
+            await Until(() => session.LastAlert == ": El proveedor fue guardado como favorito!");
         }
 
         [Theory]

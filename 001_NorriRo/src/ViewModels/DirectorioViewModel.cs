@@ -206,8 +206,9 @@ namespace NorriRo.ViewModels
                 // locally give way to the server's list.
                 FavoriteProviders = new ObservableCollection<FavoriteProvider>(result.body);
 
-                // The flags are recomputed only when both lists have entries.
-                if (ProvidersList != null && ProvidersList.Count > 0 && FavoriteProviders != null && FavoriteProviders.Count > 0)
+                // The flags are recomputed whenever the search has results, so an emptied
+                // favourites list clears them.
+                if (ProvidersList != null && ProvidersList.Count > 0 && FavoriteProviders != null)
                 {
                     foreach (var provider in ProvidersList)
                     {
@@ -336,7 +337,7 @@ namespace NorriRo.ViewModels
                     await InsertFavoriteProvider(favoriteProvider);
                 }
                 // The flag flips after either branch returns; the reload that follows recomputes
-                // flags from the server list when both lists have entries.
+                // flags from the server list.
                 provider.isfavorite = !provider.isfavorite;
                 await LoadFavoriteProviders();
                 IsBusy = false;

@@ -167,7 +167,13 @@ namespace NorriRo.Views
         /// <summary>
         /// Metodo asincrono que recibe por parametro un usuario y lo envia al menu del Perfil.
         /// </summary>
-        public async Task NavigateToProfile(User currentUser) => await NavigateFromMenu(0);
+        public async Task NavigateToProfile(User currentUser)
+        {
+            // The cached section may still hold the options page of an earlier member.
+            if (MenuPages.ContainsKey(0))
+                await MenuPages[0].PopToRootAsync();
+            await NavigateFromMenu(0);
+        }
 
         /// <summary>
         /// Metodo asincrono para obtener el list ProvFavoritosPage
