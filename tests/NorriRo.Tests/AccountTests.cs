@@ -51,6 +51,18 @@ namespace NorriRo.Tests
         }
 
         [Fact]
+        public async Task The_fingerprint_sign_in_leaves_the_screen_free_while_the_server_answers()
+        {
+            using var session = new Session();
+            AppHost.AlertAnswers.Enqueue(true); // use biometrics: yes
+            await session.SignIn();
+            session.Restart();
+            await session.See("'Cerrar'");
+            Assert.True(session.OverWhileUnanswered(() => session.Tap("'Cerrar'")));
+            await Until(() => session.LastAlert?.StartsWith("Error") == true);
+        }
+
+        [Fact]
         public async Task Home_shows_the_current_promotions_and_a_tap_opens_its_link()
         {
             using var session = new Session();
@@ -91,7 +103,7 @@ namespace NorriRo.Tests
             var model = new ViewModels.RegistroViewModel(null, (Views.MainPage)session.Screen.Current.Parent.Parent)
             {
                 Password = "Nueva2026", ConfirmPassword = "Nueva2027", NumContrato = "5550001",
-                SelectedQuestion1 = new Questions(), SelectedQuestion2 = new Questions(),
+                SelectedQuestion1 = new Questions(), SelectedQuestion2 = new Questions(), DateOfBirth = new System.DateTime(1990, 11, 30),
                 NewUser = new User { username = "asantos90", email = "ana.santos@example.com", lastFourSSN = "4321", answer1 = "a", answer2 = "b" }
             };
             model.Register();

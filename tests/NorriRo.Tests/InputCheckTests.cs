@@ -16,8 +16,8 @@ namespace NorriRo.Tests
             Assert.Equal(valid, Tools.IsValidEmail(email));
 
         [Theory]
-        [InlineData("Calle 1", true)]
-        [InlineData("123", false)]
+        [InlineData("San Juan", true)]
+        [InlineData("Calle 1", false)]
         public void IsValidAlphaText_needs_a_letter(string text, bool valid) =>
             Assert.Equal(valid, Tools.IsValidAlphaText(text));
     }

@@ -140,6 +140,7 @@ namespace NorriRo.Tests
         public async Task Secret_questions_change_with_the_password_and_two_different_questions(string password, string second, string alert)
         {
             using var session = await Options("Preguntas Secretas");
+            await session.See("mascota"); // the questions load in the background
             session.Fill("entry 'Contraseña Actual", password);
             session.Fill("picker 'Pregunta #1", "0");
             session.Fill("entry 'Contestación #1", "Toby");
@@ -147,6 +148,15 @@ namespace NorriRo.Tests
             session.Fill("entry 'Contestación #2", "Ponce");
             await Saved(session, "'Cambiar Preguntas", alert);
             if (alert.StartsWith("Contraseña")) Assert.Contains("picker 'Pregunta #1': -", session.Screen.Show());
+        }
+
+        [Fact]
+        public async Task Loading_the_secret_questions_leaves_the_screen_free_while_the_server_answers()
+        {
+            using var session = new Session();
+            var model = new CambiarPreguntasSecretasViewModel(null, (Views.MainPage)Application.Current.MainPage);
+            Assert.True(session.OverWhileUnanswered(model.InitializeData));
+            await Until(() => session.LastAlert == "Error: Ocurrio un error cargando la data");
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using NorriRo.Host;
@@ -85,6 +86,20 @@ namespace NorriRo.Tests
             await Until(() => session.LastAlert == ": El proveedor fue guardado como favorito!");
         }
 
+        [Fact]
+        public async Task A_star_stays_as_it_was_when_the_server_cannot_save_it()
+        {
+            using var session = new Session();
+            await Open(session, "Directorio");
+            await Search(session, "TODOS", "TODOS");
+            await session.See("MARTINEZ");
+            Environment.SetEnvironmentVariable("NORRIRO_PROXY_URL", "http://127.0.0.1:1/");
+            session.Screen.Tap(session.Number("MARTINEZ") + 3);
+            await Until(() => session.LastAlert == "Error: Ocurrio un error cargando la data de los proveedores favoritos");
+            var directory = (ViewModels.DirectorioViewModel)session.Screen.Current.BindingContext;
+            Assert.False(directory.ProvidersList.First(p => p.npi == "1234567891").isfavorite);
+        }
+
         [Theory]
         [InlineData(3, "Error: Favor acceder a su cuenta para seleccionar proveedores como favoritos.")]
         [InlineData(0, "Error: Favor acceder a su cuenta para poder ver sus proveedores favoritos.")]
@@ -114,10 +129,13 @@ namespace NorriRo.Tests
             Assert.Equal(serverUp, !session.Screen.Show().Contains("LOPEZ"));
         }
 
-        [Fact]
-        public async Task Facilities_show_their_pins_and_a_pin_gives_directions_or_calls()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("es-ES")] // a device whose numbers take a decimal comma
+        public async Task Facilities_show_their_pins_and_a_pin_gives_directions_or_calls(string culture)
         {
             using var session = new Session();
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
             await Open(session, "Facilidades");
             await session.See("pin 'OFICINA CENTRAL' 787-555-0321 at 18.425,-66.06");
             session.Tap("Hospitales");
@@ -170,6 +188,20 @@ namespace NorriRo.Tests
             session.Tap("'Enviar'");
             await Until(() => session.LastAlert == "Gracias!: El formulario ha sido registrado exitosamente.");
             Assert.Contains("entry 'Nombre': " + Environment.NewLine, session.Screen.Show());
+        }
+
+        [Fact]
+        public async Task A_case_takes_the_time_of_day_on_the_24_hour_clock()
+        {
+            using var session = new Session();
+            await Open(session, "Contáctenos");
+            await FillContact(session);
+            session.Fill("entry 'Contrato'", "9999999"); // refused after the case time is set, so the form keeps it
+            var before = DateTime.Now.TimeOfDay - TimeSpan.FromSeconds(1);
+            session.Tap("'Enviar'");
+            await Until(() => session.LastAlert == "Error: Contrato no pudo ser validado.");
+            var time = TimeSpan.Parse(((ViewModels.ContactoViewModel)session.Screen.Current.BindingContext).CustomerServiceContact.caso_hora);
+            Assert.InRange(time, before, DateTime.Now.TimeOfDay);
         }
 
         [Theory]

@@ -71,6 +71,22 @@ namespace NorriRo.Tests
             return int.Parse(line.TrimStart().Substring(1, line.TrimStart().IndexOf(']') - 1));
         }
 
+        /// <summary>
+        /// Takes a user's step while the app's server takes its request and answers nothing, then
+        /// drops the request; true when the step was over within five seconds.
+        /// </summary>
+        public bool OverWhileUnanswered(Action step)
+        {
+            lock (AppHost.Alerts) AppHost.Alerts.Clear();
+            var unanswering = new TcpListener(IPAddress.Loopback, 0);
+            unanswering.Start();
+            Environment.SetEnvironmentVariable("NORRIRO_PROXY_URL", $"http://127.0.0.1:{((IPEndPoint)unanswering.LocalEndpoint).Port}/");
+            var over = Task.Run(step).Wait(TimeSpan.FromSeconds(5));
+            unanswering.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(5)).GetAwaiter().GetResult().Close();
+            unanswering.Stop();
+            return over;
+        }
+
         public void Fill(string text, string value) => Screen.Fill(Number(text), value);
         public void Tap(string text) => Screen.Tap(Number(text));
 

@@ -7,6 +7,7 @@
  */
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms.Maps;
 
@@ -418,22 +419,22 @@ namespace NorriRo.Models
 
         /// <summary>
         /// Trims office_address1, office_address2, office_city and office_state and joins them with
-        /// single spaces; if any of them is null, this throws NullReferenceException. Empty parts
-        /// still add a separator, so "12 Main St ", "", "Town", "ST" gives "12 Main St  Town ST"
-        /// with two spaces. No PropertyChanged is raised for fullAddress, so a binding to it does
-        /// not refresh when the office fields change.
+        /// single spaces; a null part counts as empty. Empty parts still add a separator, so
+        /// "12 Main St ", "", "Town", "ST" gives "12 Main St  Town ST" with two spaces. No
+        /// PropertyChanged is raised for fullAddress, so a binding to it does not refresh when the
+        /// office fields change.
         /// </summary>
         public string fullAddress
         {
             get
             {
-                return string.Join(" ", office_address1.Trim(), office_address2.Trim(), office_city.Trim(), office_state.Trim());
+                return string.Join(" ", office_address1?.Trim(), office_address2?.Trim(), office_city?.Trim(), office_state?.Trim());
             }
         }
 
         /// <summary>
-        /// Leaves every string null and isfavorite false, so reading fullAddress throws until the
-        /// four office fields are assigned.
+        /// Leaves every string null and isfavorite false, so fullAddress is all separators until
+        /// the four office fields are assigned.
         /// </summary>
         public Provider()
         {
@@ -519,7 +520,7 @@ namespace NorriRo.Models
             Description = office.officename;
             // Only coord is read, and parts after the second are ignored; the coordinates property
             // plays no part in the position.
-            Position = new Position(Convert.ToDouble(office.coord.Split(',')[0]), Convert.ToDouble(office.coord.Split(',')[1]));
+            Position = new Position(Convert.ToDouble(office.coord.Split(',')[0], CultureInfo.InvariantCulture), Convert.ToDouble(office.coord.Split(',')[1], CultureInfo.InvariantCulture));
             Phone = office.phone;
         }
 

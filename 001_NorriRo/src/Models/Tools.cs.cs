@@ -194,9 +194,9 @@ namespace NorriRo.Models
 
         public static bool IsValidAlphaText(string text)
         {
-            // Matches when the text has at least one ASCII letter anywhere, so "abc123" and "1a"
-            // pass while "123" and "ñ" fail; a null text throws from IsMatch.
-            Regex ss = new Regex("([a-zA-Z]){1,}");
+            // Matches when the text has at least one ASCII letter and no digit, so "San Juan"
+            // passes while "abc123", "123" and "ñ" fail; a null text throws from IsMatch.
+            Regex ss = new Regex("^\\D*[a-zA-Z]\\D*$");
             if (ss.IsMatch(text))
             {
                 return true;

@@ -117,8 +117,8 @@ namespace NorriRo.ViewModels
         }
 
         /// <summary>
-        /// async void: exceptions are caught inside. The proxy call is made directly, not through
-        /// Task.Run, so it runs on the calling thread.
+        /// async void: exceptions are caught inside. Task.Run keeps the blocking proxy call off the
+        /// calling thread.
         /// </summary>
         public async void InitializeData()
         {
@@ -126,7 +126,7 @@ namespace NorriRo.ViewModels
             {
                 AnalyticsHelper.GlobalTrackEvent("InitializeDataPreguntasSecretas");
                 IsBusy = true;
-                WebServiceResponse<Questions> response = Tools.consumeProxy<Questions>("getQuestions", string.Empty);
+                WebServiceResponse<Questions> response = await Task.Run(() => Tools.consumeProxy<Questions>("getQuestions", string.Empty));
 
                 if (!response.successful)
                 {

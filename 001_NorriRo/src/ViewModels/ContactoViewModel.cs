@@ -103,8 +103,8 @@ namespace NorriRo.ViewModels
                 CustomerServiceContact.caso_tipo = "S";
                 CustomerServiceContact.caso_ofic = "WEB";
                 CustomerServiceContact.caso_fecha = DateTime.Now;
-                // hh is the 12-hour clock with no AM/PM marker, so 14:05:09 is stored as 02:05:09.
-                CustomerServiceContact.caso_hora = DateTime.Now.ToString("hh:mm:ss");
+                // HH is the 24-hour clock, so 14:05:09 is stored as 14:05:09.
+                CustomerServiceContact.caso_hora = DateTime.Now.ToString("HH:mm:ss");
                 CustomerServiceContact.caso_modo = "WEB";
                 // Runs after the fixed case fields are set; on failure it has already alerted, and
                 // the partly filled contact stays on the view model for the next attempt.
@@ -252,10 +252,10 @@ namespace NorriRo.ViewModels
         private async Task<bool> ValidateFields()
         {
             AnalyticsHelper.GlobalTrackEvent("ValidateFields");
-            Regex phoneNumberFormatRegex = new Regex(@"^(\d{3}[-]\d{3}[-]\d{4})");
-            // Anchored only at the start, so any text beginning with seven digits matches; the
-            // Length test below is applied alongside it.
-            Regex numContratoRegex = new Regex(@"^(\d{7})");
+            Regex phoneNumberFormatRegex = new Regex(@"^(\d{3}[-]\d{3}[-]\d{4})$");
+            // Anchored at both ends, so only exactly seven digits match; the Length test below is
+            // applied alongside it.
+            Regex numContratoRegex = new Regex(@"^(\d{7})$");
             if (string.IsNullOrWhiteSpace(CustomerServiceContact.anombre_aseg) ||
                 string.IsNullOrWhiteSpace(CustomerServiceContact.aapellidos_aseg1) ||
                 string.IsNullOrWhiteSpace(CustomerServiceContact.aapellidos_aseg2) ||
@@ -295,8 +295,7 @@ namespace NorriRo.ViewModels
                     return false;
                 }
             }
-            // Anchored only at the start, so text that begins with XXX-XXX-XXXX matches even with
-            // more characters after it.
+            // Anchored at both ends, so only XXX-XXX-XXXX itself matches.
             if (!phoneNumberFormatRegex.IsMatch(CustomerServiceContact.atelefono_res))
             {
                 await _displayAlert.DisplayAlertBRARENEX("Error", "El número de telefono debe tener el formato XXX-XXX-XXXX.", "Ok");

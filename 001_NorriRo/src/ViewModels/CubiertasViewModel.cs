@@ -41,8 +41,8 @@ namespace NorriRo.ViewModels
         }
 
         /// <summary>
-        /// IsBusy is cleared here only for the two cancelled cases; any other URL loads normally
-        /// and leaves clearing to WebViewNavigated.
+        /// IsBusy is cleared here only for the two cancelled cases and on a failure; any other URL
+        /// loads normally and leaves clearing to WebViewNavigated.
         /// </summary>
         public async Task WebViewNavigating(object value)
         {
@@ -68,6 +68,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("WebViewNavigatingCubiertas", ex);
+                IsBusy = false;
                 await _displayAlert.DisplayErrorAlertBRARENEX();
             }
         }

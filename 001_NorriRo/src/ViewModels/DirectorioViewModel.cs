@@ -238,8 +238,8 @@ namespace NorriRo.ViewModels
         }
 
         /// <summary>
-        /// Sends the favourite serialised as JSON. On success it appends the favourite locally, so
-        /// the list includes it before the caller's reload.
+        /// Sends the favourite serialised as JSON. On success it appends the favourite locally, when
+        /// the list has loaded, so the list includes it before the caller's reload.
         /// </summary>
         private async Task InsertFavoriteProvider(FavoriteProvider favoriteProvider)
         {
@@ -254,7 +254,7 @@ namespace NorriRo.ViewModels
                 }
 
                 await _displayAlert.DisplayAlertBRARENEX("", "El proveedor fue guardado como favorito!", "Ok");
-                FavoriteProviders.Add(favoriteProvider);
+                FavoriteProviders?.Add(favoriteProvider);
             }
             catch (Exception ex)
             {
@@ -299,9 +299,9 @@ namespace NorriRo.ViewModels
 
         /// <summary>
         /// Toggles a search result's favourite state. It builds a FavoriteProvider from the tapped
-        /// Provider, deletes or inserts it according to the current isfavorite, flips the flag, and
-        /// then reloads favourites. It is async void to serve as a command target, so failures are
-        /// caught here instead of reaching a caller.
+        /// Provider, deletes or inserts it according to the current isfavorite, sets the flag from
+        /// the local favourites, and then reloads favourites. It is async void to serve as a
+        /// command target, so failures are caught here instead of reaching a caller.
         /// </summary>
         public async void FavoriteProviderTapped(object selectedProvider)
         {
@@ -336,9 +336,9 @@ namespace NorriRo.ViewModels
                 {
                     await InsertFavoriteProvider(favoriteProvider);
                 }
-                // The flag flips after either branch returns; the reload that follows recomputes
-                // flags from the server list.
-                provider.isfavorite = !provider.isfavorite;
+                // The flag follows the local list, which changes only when the server succeeded;
+                // the reload that follows recomputes flags from the server list.
+                provider.isfavorite = FavoriteProviders?.Any(x => x.provRecNumber == provider.npi && x.provAddress == provider.fullAddress) == true;
                 await LoadFavoriteProviders();
                 IsBusy = false;
             }

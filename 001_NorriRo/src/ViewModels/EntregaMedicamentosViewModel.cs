@@ -67,6 +67,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("WebViewNavigatingEntregaMedicamentos", ex);
+                IsBusy = false;
                 await _displayAlert.DisplayErrorAlertBRARENEX();
             }
         }
@@ -75,12 +76,12 @@ namespace NorriRo.ViewModels
         {
             try
             {
-                AnalyticsHelper.GlobalTrackEvent("WebViewNavigatingEntregaMedicamentos");
+                AnalyticsHelper.GlobalTrackEvent("WebViewNavigatedEntregaMedicamentos");
                 IsBusy = false;
             }
             catch (Exception ex)
             {
-                AnalyticsHelper.GlobalTrackError("WebViewNavigatingEntregaMedicamentos", ex);
+                AnalyticsHelper.GlobalTrackError("WebViewNavigatedEntregaMedicamentos", ex);
                 await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally

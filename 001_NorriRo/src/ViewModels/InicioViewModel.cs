@@ -92,6 +92,8 @@ namespace NorriRo.ViewModels
                 if (!response.successful)
                 {
                     IsBusy = false;
+                    if (Globals.Current.IsFingerprintSet)
+                        await BiometricLogin();
                     return;
                 }
 
@@ -213,7 +215,7 @@ namespace NorriRo.ViewModels
                     {
                         IsBusy = true;
 
-                        var serviceResponse = Tools.consumeProxy<User>("EntryFingerprint", Username + "<&&>0.0.0.0");
+                        var serviceResponse = await Task.Run(() => Tools.consumeProxy<User>("EntryFingerprint", Username + "<&&>0.0.0.0"));
                         if (!serviceResponse.successful)
                         {
                             IsBusy = false;

@@ -66,6 +66,7 @@ namespace NorriRo.ViewModels
             catch (Exception ex)
             {
                 AnalyticsHelper.GlobalTrackError("WebViewNavigatingMyBenefits", ex);
+                IsBusy = false;
                 await _displayAlert.DisplayErrorAlertBRARENEX();
             }
         }
@@ -74,12 +75,12 @@ namespace NorriRo.ViewModels
         {
             try
             {
-                AnalyticsHelper.GlobalTrackEvent("WebViewNavigatingMyBenefits");
+                AnalyticsHelper.GlobalTrackEvent("WebViewNavigatedMyBenefits");
                 IsBusy = false;
             }
             catch (Exception ex)
             {
-                AnalyticsHelper.GlobalTrackError("WebViewNavigatingMyBenefits", ex);
+                AnalyticsHelper.GlobalTrackError("WebViewNavigatedMyBenefits", ex);
                 await _displayAlert.DisplayErrorAlertBRARENEX();
             }
             finally

@@ -221,8 +221,8 @@ namespace NorriRo.ViewModels
 
         /// <summary>
         /// Nulling CurrentPrimaryDetail makes the guard in InitializeData fail for a real member
-        /// ID, so the next call reloads everything. Removing the "Logout" subscription lets a later
-        /// successful load subscribe again.
+        /// ID, so the next call reloads everything. Removing the "Logout" and "DemoInfo"
+        /// subscriptions lets a later successful load subscribe again.
         /// </summary>
         private void Logout()
         {
@@ -234,6 +234,7 @@ namespace NorriRo.ViewModels
             EntregaMedicamentosViewModel = null;
             MyBenefitsViewModel = null;
             MessagingCenter.Unsubscribe<MenuViewModel>(this, "Logout");
+            MessagingCenter.Unsubscribe<InformacionDemograficaViewModel, List<InformixMemberDetail>>(this, "DemoInfo");
         }
         #endregion
     }

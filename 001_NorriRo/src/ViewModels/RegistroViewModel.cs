@@ -94,7 +94,7 @@ namespace NorriRo.ViewModels
 
         /// <summary>
         /// Starts at the current date and time and is reset to that after a successful
-        /// registration. Only the month, day and year are sent.
+        /// registration; today's date counts as not chosen. Only the month, day and year are sent.
         /// </summary>
         private DateTime _dateOfBirth = DateTime.Now;
         public DateTime DateOfBirth
@@ -147,8 +147,8 @@ namespace NorriRo.ViewModels
         }
 
         /// <summary>
-        /// Loads the security questions. Here the proxy call runs on the caller's thread, not
-        /// through Task.Run as in Register.
+        /// Loads the security questions. As in Register, the proxy call runs through Task.Run, off
+        /// the caller's thread.
         /// </summary>
         public async Task InitializeData()
         {
@@ -157,7 +157,7 @@ namespace NorriRo.ViewModels
                 AnalyticsHelper.GlobalTrackEvent("InitializeDataRegistro");
                 IsBusy = true;
 
-                var questionsResponse = Tools.consumeProxy<Questions>("getQuestions", string.Empty);
+                var questionsResponse = await Task.Run(() => Tools.consumeProxy<Questions>("getQuestions", string.Empty));
                 // On a failed response Questions keeps its previous value, which is null on the
                 // first load.
                 if (!questionsResponse.successful)
@@ -214,7 +214,7 @@ namespace NorriRo.ViewModels
                 string.IsNullOrWhiteSpace(ConfirmPassword) ||
                 string.IsNullOrWhiteSpace(NumContrato) ||
                 string.IsNullOrWhiteSpace(NewUser.lastFourSSN) ||
-                DateOfBirth == null ||
+                DateOfBirth.Date == DateTime.Today ||
                 SelectedQuestion1 == null ||
                 SelectedQuestion2 == null ||
                 string.IsNullOrWhiteSpace(NewUser.answer1) ||

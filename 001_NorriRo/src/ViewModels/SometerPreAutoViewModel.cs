@@ -348,7 +348,7 @@ namespace NorriRo.ViewModels
                     // Picture holds only the bytes.
                     using (var ms = new MemoryStream())
                     {
-                        file.GetStream().CopyTo(ms);
+                        using (var stream = file.GetStream()) stream.CopyTo(ms);
                         file.Dispose();
                         fileBytes = ms.ToArray();
                     }
@@ -592,10 +592,10 @@ namespace NorriRo.ViewModels
                     return;
                 }
 
-                // The pattern is anchored only at the start, so any text beginning with
-                // ddd-ddd-dddd matches: "123-456-7890" passes and "1234567890" fails. The fax is
-                // optional and is checked only when it has text.
-                var regex = new Regex(@"^(\d{3}[-]\d{3}[-]\d{4})");
+                // The pattern is anchored at both ends, so only ddd-ddd-dddd matches:
+                // "123-456-7890" passes and "1234567890" fails. The fax is optional and is checked
+                // only when it has text.
+                var regex = new Regex(@"^(\d{3}[-]\d{3}[-]\d{4})$");
                 if (!regex.IsMatch(NewPreAuth.Pre_Telephone) || (!string.IsNullOrWhiteSpace(NewPreAuth.Pre_Fax) && !regex.IsMatch(NewPreAuth.Pre_Fax)))
                 {
                     await _displayAlert.DisplayAlertBRARENEX("Error", "Los números de telefono deben tener el formato XXX-XXX-XXXX.", "Ok");
