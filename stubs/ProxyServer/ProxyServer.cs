@@ -1,6 +1,6 @@
 // Stand-in of the health plan's SOAP proxy server, for running and testing the app on this machine.
 // It answers the SOAP 1.1 call DoRequest(parameters, methodName, version, key) that
-// 001_NorriRo/src/Helpers/SoapService.cs posts, on any path, with DoRequestResult holding the text
+// NorriRo/Helpers/SoapService.cs posts, on any path, with DoRequestResult holding the text
 // that Models/Tools.cs.cs parses. A failure the app cannot read as JSON comes back as a soap:Fault.
 using System.Text;
 using System.Xml.Linq;
