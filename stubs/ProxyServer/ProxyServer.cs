@@ -1,7 +1,7 @@
 // Stand-in of the health plan's SOAP proxy server, for running and testing the app on this machine.
 // It answers the SOAP 1.1 call DoRequest(parameters, methodName, version, key) that
 // NorriRo/Helpers/SoapService.cs posts, on any path, with DoRequestResult holding the text
-// that Models/Tools.cs.cs parses. A failure the app cannot read as JSON comes back as a soap:Fault.
+// that Models/Tools.cs parses. A failure the app cannot read as JSON comes back as a soap:Fault.
 using System.Text;
 using System.Xml.Linq;
 

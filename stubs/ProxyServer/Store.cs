@@ -1,6 +1,6 @@
 // Stand-in of the health plan's SOAP proxy server, for running and testing the app on this machine.
 // The data of data.json held in memory as JSON nodes, one array per table, with small helpers to
-// read fields and build the replies the app's Models/Tools.cs.cs expects.
+// read fields and build the replies the app's Models/Tools.cs expects.
 using System.Globalization;
 using System.Text.Encodings.Web;
 using System.Text.Json;
