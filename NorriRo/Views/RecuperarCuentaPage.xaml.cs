@@ -3,23 +3,22 @@
  * navigation and alert services, so the segmented choice, email, button command and spinner run
  * through that view model.
  */
-#pragma warning disable 1591
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using NorriRo.Interfaces;
+using NorriRo.ViewModels;
 
-namespace NorriRo.Views {
-    using Xamarin.Forms;
-    using Xamarin.Forms.Xaml;
-    
-    
-    [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class RecuperarCuentaPage : global::Xamarin.Forms.ContentPage {
-        
-        public RecuperarCuentaPage(NorriRo.Interfaces.INavigationService navigationService, NorriRo.Interfaces.IDisplayAlertService displayAlert) {
-            this.InitializeComponent();
+namespace NorriRo.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RecuperarCuentaPage : ContentPage
+    {
+        public RecuperarCuentaPage(INavigationService navigationService, IDisplayAlertService displayAlert)
+        {
+            InitializeComponent();
             // Setting the context after InitializeComponent lets every binding declared in the
             // XAML resolve against this view model.
-            this.BindingContext = new NorriRo.ViewModels.RecuperarCuentaViewModel(navigationService, displayAlert); ;
+            BindingContext = new RecuperarCuentaViewModel(navigationService, displayAlert);
         }
     }
 }
-
-#pragma warning restore 1591
