@@ -53,8 +53,8 @@ namespace NorriRo.ViewModels
         /// </summary>
         public static Dictionary<int, string> _preAuthType { get; } = new Dictionary<int, string>
         {
-            { 1,"Estudios Especializados"},
-            { 2,"Cirugía"}
+            { (int)PreAuthorizationType.EstudiosEspecializados,"Estudios Especializados"},
+            { (int)PreAuthorizationType.Cirugia,"Cirugía"}
         };
 
         /// <summary>
@@ -521,7 +521,7 @@ namespace NorriRo.ViewModels
         /// </summary>
         public void PreAuthTypeIndexChanged()
         {
-            if (SelectedPreAuthType.Key == 2)
+            if (SelectedPreAuthType.Key == (int)PreAuthorizationType.Cirugia)
             {
                 ServiceDateLabel = "Fecha de Procedimiento:";
                 _locations.Where(x => x.type == "CLIC").ForEach(y => y.isvisible = false);

@@ -47,7 +47,7 @@ namespace NorriRo.Views
             this.MasterBehavior = MasterBehavior.SplitOnPortrait;
 
             //Iniciamos el mapeo
-            MenuPages.Add(1, (NavigationPage)Detail);
+            MenuPages.Add((int)MenuItemType.Inicio, (NavigationPage)Detail);
         }
 
         /// <summary>
@@ -66,45 +66,45 @@ namespace NorriRo.Views
                 {
                     // Ids are not in numeric order here; each case maps exactly one id to one
                     // section page and its title.
-                    case 1:
+                    case (int)MenuItemType.Inicio:
                         MenuPages.Add(id, new NavigationPage(new InicioPage(this, this) { Title = "Inicio" }));
                         break;
-                    case 2:
+                    case (int)MenuItemType.Directorio:
                         MenuPages.Add(id, new NavigationPage(new DirectorioPage(this, this) { Title = "Directorio" }));
                         break;
-                    case 3:
+                    case (int)MenuItemType.Facilidades:
                         MenuPages.Add(id, new NavigationPage(new FacilidadesPage(this, this) { Title = "Facilidades" }));
                         break;
-                    case 6:
+                    case (int)MenuItemType.Noticias:
                         MenuPages.Add(id, new NavigationPage(new NoticiasPage(this, this) { Title = "Noticias" }));
                         break;
-                    case 4:
+                    case (int)MenuItemType.Cubiertas:
                         MenuPages.Add(id, new NavigationPage(new CubiertasPage(this, this) { Title = "Cubiertas" }));
                         break;
-                    case 5:
+                    case (int)MenuItemType.Contactenos:
                         MenuPages.Add(id, new NavigationPage(new ContactoPage(this, this) { Title = "Contáctenos" }));
                         break;
-                    case 0:
+                    case (int)MenuItemType.Profile:
                         MenuPages.Add(id, new NavigationPage(new ProfilePage(this, this) { Title = "Perfil" }));
                         break;
                     // This cached favourites page is separate from the one
                     // NavigateToProveedoresFavoritos pushes onto the current section's stack.
-                    case 7:
+                    case (int)MenuItemType.ProveedoresFavoritos:
                         MenuPages.Add(id, new NavigationPage(new ProvFavoritosPage(this, this) { Title = "Proveedores Favoritos" }));
                         break;
                     // Account recovery and registration are shown as sections through the same
                     // cache, replacing the whole detail rather than pushing onto it.
-                    case 9:
+                    case (int)MenuItemType.RecuperarCuenta:
                         MenuPages.Add(id, new NavigationPage(new RecuperarCuentaPage(this, this) { Title = "Recuperar Cuenta" }));
                         break;
-                    case 10:
+                    case (int)MenuItemType.Registro:
                         MenuPages.Add(id, new NavigationPage(new RegistroPage(this, this) { Title = "Registro" }));
                         break;
                 }
             }
 
             /* Los inicializamos después porque necesitan tener el diccionario con las páginas en referencia a ellos */
-            if (id == 2 && MenuPages.ContainsKey(id))
+            if (id == (int)MenuItemType.Directorio && MenuPages.ContainsKey(id))
             {
                 // The directory is replaced by a fresh page on every call, so it never keeps state
                 // from an earlier visit, and the check below always finds it different from the
@@ -137,32 +137,32 @@ namespace NorriRo.Views
         /// <summary>
         /// Metodo asincrono para obtener el menu InicioPage
         /// </summary>
-        public async Task NavigateToInicio() => await NavigateFromMenu(1);
+        public async Task NavigateToInicio() => await NavigateFromMenu((int)MenuItemType.Inicio);
 
         /// <summary>
         /// Metodo asincrono para obtener el menu DirectorioPage
         /// </summary>
-        public async Task NavigateToDirectorio() => await NavigateFromMenu(2);
+        public async Task NavigateToDirectorio() => await NavigateFromMenu((int)MenuItemType.Directorio);
 
         /// <summary>
         /// Metodo asincrono para obtener el menu FacilidadesPage
         /// </summary>
-        public async Task NavigateToFacilidades() => await NavigateFromMenu(3);
+        public async Task NavigateToFacilidades() => await NavigateFromMenu((int)MenuItemType.Facilidades);
 
         /// <summary>
         /// Metodo asincrono para obtener el menu NoticiasPage
         /// </summary>
-        public async Task NavigateToNoticias() => await NavigateFromMenu(6);
+        public async Task NavigateToNoticias() => await NavigateFromMenu((int)MenuItemType.Noticias);
 
         /// <summary>
         /// Metodo asincrono para obtener el menu CubiertasPage
         /// </summary>
-        public async Task NavigateToCubiertas() => await NavigateFromMenu(4);
+        public async Task NavigateToCubiertas() => await NavigateFromMenu((int)MenuItemType.Cubiertas);
 
         /// <summary>
         /// Metodo asincrono para obtener el menu ContactoPage
         /// </summary>
-        public async Task NavigateToContactenos() => await NavigateFromMenu(5);
+        public async Task NavigateToContactenos() => await NavigateFromMenu((int)MenuItemType.Contactenos);
 
         /// <summary>
         /// Metodo asincrono que recibe por parametro un usuario y lo envia al menu del Perfil.
@@ -170,9 +170,9 @@ namespace NorriRo.Views
         public async Task NavigateToProfile(User currentUser)
         {
             // The cached section may still hold the options page of an earlier member.
-            if (MenuPages.ContainsKey(0))
-                await MenuPages[0].PopToRootAsync();
-            await NavigateFromMenu(0);
+            if (MenuPages.ContainsKey((int)MenuItemType.Profile))
+                await MenuPages[(int)MenuItemType.Profile].PopToRootAsync();
+            await NavigateFromMenu((int)MenuItemType.Profile);
         }
 
         /// <summary>
@@ -188,12 +188,12 @@ namespace NorriRo.Views
         /// <summary>
         /// Metodo asincrono para obtener el menu RecuperarCuentaPage
         /// </summary>
-        public async Task NavigateToRecuperarCuenta() => await NavigateFromMenu(9);
+        public async Task NavigateToRecuperarCuenta() => await NavigateFromMenu((int)MenuItemType.RecuperarCuenta);
 
         /// <summary>
         /// Metodo asincrono para obtener el menu RegistroPage
         /// </summary>
-        public async Task NavigateToRegistro() => await NavigateFromMenu(10);
+        public async Task NavigateToRegistro() => await NavigateFromMenu((int)MenuItemType.Registro);
 
         /// <summary>
         /// Metodo asincrono que recibe parametro de Lista de Detalles de Utilizaciones.
