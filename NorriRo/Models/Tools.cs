@@ -64,8 +64,7 @@ namespace NorriRo.Models
         {
             try
             {
-                object response = null;
-                response = fmProxy.DoRequest(parameters, methodName, "1", "YOUR-SERVICE-KEY");
+                object response = fmProxy.DoRequest(parameters, methodName, "1", "YOUR-SERVICE-KEY");
                 List<T> result = null;
                 // With the flag set, Json.NET reads the reply as a DataTable, which expects an
                 // array of flat objects, and the rows are then copied into T by column name.
@@ -95,8 +94,7 @@ namespace NorriRo.Models
         {
             try
             {
-                object response = null;
-                response = fmProxy.DoRequest(parameters, methodName, "1", "YOUR-SERVICE-KEY");
+                object response = fmProxy.DoRequest(parameters, methodName, "1", "YOUR-SERVICE-KEY");
                 // The raw reply object is returned untouched and parsing is left to the caller.
                 return response;
             }

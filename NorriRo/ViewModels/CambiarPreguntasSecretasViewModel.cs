@@ -168,7 +168,7 @@ namespace NorriRo.ViewModels
 
                 // Compares references, so picking the same instance from Questions for both is
                 // rejected. Two distinct instances with equal idkey are not caught here.
-                if ((object)SelectedQuestion1 == (object)SelectedQuestion2)
+                if (SelectedQuestion1 == SelectedQuestion2)
                 {
                     await _displayAlert.DisplayAlertBRARENEX("Error", "Las preguntas secretas no pueden ser las mismas.", "Ok");
                     return;

@@ -46,7 +46,7 @@ namespace NorriRo.ViewModels
         {
             get
             {
-                return _certificates.ToList(); ;
+                return _certificates.ToList();
             }
         }
 

@@ -174,8 +174,6 @@ namespace NorriRo.ViewModels
         {
             try
             {
-                var wasGrantedBiometricPermission = Globals.Current.IsFingerprintSet;
-
                 var isDeviceFingerprintEnabled = await CrossFingerprint.Current.IsAvailableAsync(true);
                 var isFingerprintEnrolled = await CrossFingerprint.Current.GetAvailabilityAsync();
                 var fingerprintType = await CrossFingerprint.Current.GetAuthenticationTypeAsync();

@@ -161,9 +161,7 @@ namespace NorriRo.ViewModels
             if (item == null)
                 return;
 
-            var _SelectedMenuItem = (HomeMenuItem)item;
-
-            int SelectedMenuItemID = (int)_SelectedMenuItem.Id;
+            int SelectedMenuItemID = (int)((HomeMenuItem)item).Id;
             MenuItems.ForEach(x => x.IsSelected = false);
             MenuItems.Where(x => (int)x.Id == SelectedMenuItemID).First().IsSelected = true;
 

@@ -132,7 +132,7 @@ namespace NorriRo.ViewModels
                 }
                 // Picks which card layout the child view models show; both flags are set so one is
                 // always the opposite of the other.
-                bool IsQUAMEMEXGroup = CurrentPrimaryDetail.group == "2568" || CurrentPrimaryDetail.group == "2569" ? true : false;
+                bool IsQUAMEMEXGroup = CurrentPrimaryDetail.group == "2568" || CurrentPrimaryDetail.group == "2569";
                 TarjetaProfileViewModel = new TarjetaProfileViewModel(_navigationService, _displayAlert)
                 {
                     CurrentPrimaryDetail = this.CurrentPrimaryDetail,

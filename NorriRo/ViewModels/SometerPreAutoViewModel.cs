@@ -676,7 +676,6 @@ namespace NorriRo.ViewModels
                                           Guid.NewGuid() +
                                           ".pdf";
                 Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/PreAutos");
-                byte[] fileBytes = null;
                 // Export runs inside using, so the file is flushed and closed before it is read
                 // back as bytes.
                 using (var stream = File.OpenWrite(FilePath))
@@ -684,7 +683,7 @@ namespace NorriRo.ViewModels
                     provider.Export(doc, stream);
 
                 }
-                fileBytes = File.ReadAllBytes(FilePath);
+                byte[] fileBytes = File.ReadAllBytes(FilePath);
 
                 NewPreAuth.Pre_FileSize = fileBytes.Length.ToString();
                 NewPreAuth.Pre_Extension = "pdf";
@@ -718,7 +717,6 @@ namespace NorriRo.ViewModels
                 await this._displayAlert.DisplayAlertBRARENEX("", "Su petición fue recibida exitosamente. Para mas información favor verificar su correo electrónico.", "Ok");
                 await this._navigationService.NavigateBackFromSubmitPreAuth();
                 IsBusy = false;
-                serviceResponse = null;
             }
             catch (Exception ex)
             {

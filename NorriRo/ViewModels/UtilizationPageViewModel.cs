@@ -137,7 +137,7 @@ namespace NorriRo.ViewModels
             try
             {
                 //Get data of the monthly indicator graph top right
-                UtilizationMOOP = new ObservableCollection<CategoricalData>(UtilizationDetails.Where(z => DateTime.ParseExact(z.period, "yyyyMMdd", CultureInfo.InvariantCulture) >= DateTime.ParseExact(CurrentPrimaryDetail.effectivedate, "MM/dd/yyyy", CultureInfo.InvariantCulture) && z.member_id == CurrentPrimaryDetail.memberid).GroupBy(x => x.claim_type).Select(y => new CategoricalData { Category = y.Key, Value = Convert.ToDouble(y.Sum(z => decimal.ToDouble(z.patient_cost))) }));
+                UtilizationMOOP = new ObservableCollection<CategoricalData>(UtilizationDetails.Where(z => DateTime.ParseExact(z.period, "yyyyMMdd", CultureInfo.InvariantCulture) >= DateTime.ParseExact(CurrentPrimaryDetail.effectivedate, "MM/dd/yyyy", CultureInfo.InvariantCulture) && z.member_id == CurrentPrimaryDetail.memberid).GroupBy(x => x.claim_type).Select(y => new CategoricalData { Category = y.Key, Value = y.Sum(z => decimal.ToDouble(z.patient_cost)) }));
                 
                 //Get max value of the monthly indicator graph(+100 to have more space in the top of the chart)
                 if (UtilizationMOOP.Count() > 0)

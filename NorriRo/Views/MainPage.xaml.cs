@@ -237,18 +237,9 @@ namespace NorriRo.Views
         public async Task DisplayErrorAlertBRARENEX()
         {
             // The fixed message tells the member to retry and, if the problem continues, to
-            // contact member services.
-            var message = "Ocurrió un error, favor intentar nuevamente. De continuar confrontando problemas, comuníquese con nuestro Centro de Servicios al Suscriptor.";
-            // On the accept button, which makes the alert return true.
-            var accept = "Llamar";
-            // On the cancel button, which makes the alert return false and ends the method without
-            // a call.
-            var cancel = "Ok.";
-            var title = "Error";
-
-            // Uses the four-argument overload, which returns true only when the member taps the
-            // accept button.
-            bool result = await DisplayAlertBRARENEX(title, message, accept, cancel);
+            // contact member services. The four-argument overload returns true only when the
+            // member taps "Llamar"; "Ok." ends the method without a call.
+            bool result = await DisplayAlertBRARENEX("Error", "Ocurrió un error, favor intentar nuevamente. De continuar confrontando problemas, comuníquese con nuestro Centro de Servicios al Suscriptor.", "Llamar", "Ok.");
             if (result)
             {
                 // Hands a tel: URI to the platform launcher, which opens the phone app with the
