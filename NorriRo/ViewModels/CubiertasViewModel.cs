@@ -29,9 +29,9 @@ namespace NorriRo.ViewModels
         /// The command parameter is passed on unchanged and is read as the web view's navigating
         /// event arguments.
         /// </summary>
-        public ICommand WebViewNagitatingCommand => new Command(async eventArgs => await WebViewNavigating(eventArgs));
+        public ICommand WebViewNavigatingCommand => new Command(async eventArgs => await WebViewNavigating(eventArgs));
 
-        public ICommand WebViewNagitatedCommand => new Command(WebViewNavigated);
+        public ICommand WebViewNavigatedCommand => new Command(WebViewNavigated);
 
         public CubiertasViewModel(INavigationService navigationService, IDisplayAlertService displayAlert) : base(navigationService, displayAlert)
         {

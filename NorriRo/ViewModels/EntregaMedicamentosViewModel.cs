@@ -34,9 +34,9 @@ namespace NorriRo.ViewModels
             LinkEntregaMedicamentos = "https://www.aliviahomedelivery.com/";
         }
 
-        public ICommand WebViewNagitatingCommand => new Command(async (eventArgs) => await WebViewNavigating(eventArgs));
+        public ICommand WebViewNavigatingCommand => new Command(async (eventArgs) => await WebViewNavigating(eventArgs));
 
-        public ICommand WebViewNagitatedCommand => new Command(WebViewNavigated);
+        public ICommand WebViewNavigatedCommand => new Command(WebViewNavigated);
 
         /// <summary>
         /// The two checks are independent, so a URL matching both is cancelled and still launched.

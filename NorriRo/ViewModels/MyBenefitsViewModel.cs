@@ -34,9 +34,9 @@ namespace NorriRo.ViewModels
             LinkMyBenefits = "https://my.abarcahealth.com";
         }
 
-        public ICommand WebViewNagitatingCommand => new Command(async (eventArgs) => await WebViewNavigating(eventArgs));
+        public ICommand WebViewNavigatingCommand => new Command(async (eventArgs) => await WebViewNavigating(eventArgs));
 
-        public ICommand WebViewNagitatedCommand => new Command(WebViewNavigated);
+        public ICommand WebViewNavigatedCommand => new Command(WebViewNavigated);
 
         /// <summary>
         /// Both checks run on every navigation, so a URL matching both is cancelled and also
