@@ -50,7 +50,15 @@ namespace NorriRo.Host
             ((IPageController)page).SendAppearing();
         }
 
+        /// <summary>Reads the screen; a list that another thread changes while it is read is read again.</summary>
         public string Show()
+        {
+            for (var i = 0; ; i++)
+                try { return Read(); }
+                catch (InvalidOperationException) when (i < 10) { }
+        }
+
+        string Read()
         {
             Targets.Clear();
             var text = new StringBuilder();

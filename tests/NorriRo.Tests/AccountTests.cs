@@ -87,6 +87,7 @@ namespace NorriRo.Tests
             session.Fill("date:", "11/30/1990");
             session.Fill("entry 'Últimos", "4321");
             session.Tap("'>'");
+            await session.See("options: ¿Cuál es el nombre");
             session.Fill("Pregunta Secreta #1", "0");
             session.Fill("entry 'Contestación #1", "Toby");
             session.Fill("Pregunta Secreta #2", "2");
