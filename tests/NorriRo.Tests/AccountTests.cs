@@ -149,7 +149,11 @@ namespace NorriRo.Tests
 
         internal static async Task Until(System.Func<bool> done)
         {
-            for (var i = 0; i < 100 && !done(); i++) await Task.Delay(50);
+            for (var i = 0; i < 100; i++)
+            {
+                if (done()) return;
+                await Task.Delay(50);
+            }
             Assert.True(done());
         }
     }
